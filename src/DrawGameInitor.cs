@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// This component has no members.
+/// </summary>
+public class DrawGameInitor : MonoBehaviour
+{
+}
