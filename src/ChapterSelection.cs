@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using Kippy.Utils;
 
 /// <summary>
 /// Course picker panel with beginner, advanced, help and activation buttons.

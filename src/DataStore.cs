@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Kippy.Utils;
 
 /// <summary>
 /// Builds both courses from data tables, keeps the learner's level indexes in PlayerPrefs and

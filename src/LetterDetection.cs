@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using LormeZa.QAR;
 
 /// <summary>
 /// Lazily created singleton that copies camera frames on the main thread and runs letter detection

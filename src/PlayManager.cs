@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using YJDemoJson;
 
 /// <summary>
 /// Drives one play session, a level or a test: loads exercise pictures, runs the countdown and
