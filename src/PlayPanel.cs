@@ -26,6 +26,14 @@ public class PlayPanel : YJPanel
         Instance = this;
     }
 
+    protected override IEnumerator InitChildren()
+    {
+        Progress = 1;
+        Inited = true;
+        gameObject.SetActive(false);
+        yield break;
+    }
+
     public void StartExercise(Exercise exercise) { }
     public void Right(int index, string letter, int color, Action done) { }
     public void Wrong(string letter, int color, Action done) { }
