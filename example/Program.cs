@@ -18,6 +18,7 @@ public static class Program
         string scene = args.Length > 0 ? args[0] : "init";
         if (scene == "init") Host.LoadScene("init");
         else Scenes.BuildDemo(scene, args.Skip(1));
+        Host.RunFrames(1); // a scene that a demo loads (GotoScene sceneName=init) is built by the first frame's end
         LicenceServer server = null;
         if (YQMessageReceiver.Instance != null) server = LicenceServer.Start(new Uri(YQMessageReceiver.Instance.hostUrl).Port);
 

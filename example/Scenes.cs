@@ -10,7 +10,10 @@ using Object = UnityEngine.Object;
 public static class Scenes
 {
     /// <summary>The views that a demo scene shows, by scene name.</summary>
-    public static readonly Dictionary<string, string> ViewScenes = new Dictionary<string, string>();
+    public static readonly Dictionary<string, string> ViewScenes = new Dictionary<string, string>
+    {
+        { "ZenvivoShuoMingYeControl", "UI/Help" }, { "TestScrollShuoMing", "UI/Help" }
+    };
 
     public static void Register()
     {
@@ -33,7 +36,8 @@ public static class Scenes
     }
 
     /// <summary>A demo scene: the named script's view, or an object with the script, a Plane with a Renderer where
-    /// the script has a plane field, and its public fields from field=value (an Object field names an object).</summary>
+    /// the script has a plane field, and its public fields from field=value (an Object field names an object of the
+    /// scene, made when the scene has none).</summary>
     public static void BuildDemo(string script, IEnumerable<string> fields)
     {
         string view;
@@ -62,7 +66,7 @@ public static class Scenes
             object value;
             if (typeof(Object).IsAssignableFrom(f.FieldType))
             {
-                GameObject target = GameObject.Find(kv[1]);
+                GameObject target = GameObject.Find(kv[1]) ?? new GameObject(kv[1]);
                 value = f.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(f.FieldType);
             }
             else value = Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
