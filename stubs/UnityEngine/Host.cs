@@ -140,6 +140,7 @@ namespace UnityEngine
             Engine.invokes.Clear();
             Engine.endOfFrame.Clear();
             Engine.scenes.Clear();
+            Engine.frame = 0; // the next player's first frame takes 1/60 s, not the time since this player's last one
             GUI.lastFrame.Clear();
             GUI.pressed = null;
             CameraPicture = Blank();
