@@ -245,10 +245,7 @@ public class PlayPanel : YJPanel
 
     public void SpaceSmallRight(int index)
     {
-        if (index < slots.Count)
-        {
-            slots[index].localScale = Vector3.one;
-        }
+        slots[index].localScale = Vector3.one;
     }
 
     /// <summary>
@@ -263,7 +260,6 @@ public class PlayPanel : YJPanel
             letter.color = Color.black;
             letter.gameObject.SetActive(true);
         }
-        ShowCounts();
     }
 
     public void LockScreen()
@@ -397,9 +393,9 @@ public class PlayPanel : YJPanel
         playing = false;
         PlayManager pm = PlayManager.Instance;
         passPanel.SetActive(true);
-        passPanel.transform.Find("Text").GetComponent<Text>().text = pm.IsTest
+        SetText("Content/PassPanel/Text", pm.IsTest
             ? string.Format("测试通过！红{0} 蓝{1}", pm.RedScore, pm.BlueScore)
-            : string.Format("闯关成功！得分{0}", pm.Score);
+            : string.Format("闯关成功！得分{0}", pm.Score));
         passPanel.transform.Find("Next").gameObject.SetActive(pm.HasNextLevel());
     }
 
@@ -415,7 +411,6 @@ public class PlayPanel : YJPanel
     {
         shown++;
         playing = false;
-        ClearExercise();
         content.gameObject.SetActive(false);
     }
 
