@@ -139,6 +139,7 @@ namespace UnityEngine
             Engine.coroutines.Clear();
             Engine.invokes.Clear();
             Engine.endOfFrame.Clear();
+            Engine.frame = 0;
             Engine.scenes.Clear();
             GUI.lastFrame.Clear();
             GUI.pressed = null;
