@@ -139,7 +139,6 @@ namespace UnityEngine
             Engine.coroutines.Clear();
             Engine.invokes.Clear();
             Engine.endOfFrame.Clear();
-            Engine.frame = 0;
             Engine.scenes.Clear();
             Engine.frame = 0; // the next player's first frame takes 1/60 s, not the time since this player's last one
             GUI.lastFrame.Clear();
