@@ -59,7 +59,7 @@ public class LevelButton : MonoBehaviour
     {
         // Once the selected level reaches the trial limit and the app is not activated, the camera
         // is stopped and the phone is asked to open activation instead of entering.
-        if (LevelSelection.Instance.selectedIndex >= YQMessageReceiver.Instance.tryPlayGuangKaIndex && !YQMessageReceiver.Instance.isActive)
+        if (Index >= YQMessageReceiver.Instance.tryPlayGuangKaIndex && !YQMessageReceiver.Instance.isActive)
         {
             LetterDetection.Instance.ExitThreadAndStopCam();
             YQMessageReceiver.Instance.SendMessageToMobile("openActiveView");
