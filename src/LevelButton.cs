@@ -57,7 +57,7 @@ public class LevelButton : MonoBehaviour
 
     private void ShowLevel()
     {
-        // Once the selected level reaches the trial limit and the app is not activated, the camera
+        // Once this level reaches the trial limit and the app is not activated, the camera
         // is stopped and the phone is asked to open activation instead of entering.
         if (Index >= YQMessageReceiver.Instance.tryPlayGuangKaIndex && !YQMessageReceiver.Instance.isActive)
         {

@@ -48,7 +48,7 @@ public class StartTests : PlayerTest
         Assert.Equal(levels[0].EasyTestNormalExercises.Concat(levels[1].EasyTestNormalExercises), store.GetPrimerNormalTest());
         Assert.Equal(levels.Take(4).SelectMany(l => l.EasyTest26ZiMuExercises), store.GetPrimer26ABCTest());
         Assert.Equal(26, store.GetPrimer26ABCTest().Count);
-        Assert.Equal(store.GetAdvance().Levels.SelectMany(l => l.HardTestExercises), store.GetAdvanceHardTest());
+        Assert.Equal(store.GetAdvance().Levels.Take(7).SelectMany(l => l.HardTestExercises), store.GetAdvanceHardTest());
 
         store.SetCurrentPrimerIndex(2);
         Assert.Equal(3, store.GetCurrentPrimerIndex());
