@@ -228,11 +228,7 @@ public class PlayPanel : YJPanel
 
     public void HighlightWrong(string key)
     {
-        Transform card = wrongCards.Find(key);
-        if (card != null)
-        {
-            card.GetComponent<Animator>().SetBool("Highlight", true);
-        }
+        wrongCards.Find(key).GetComponent<Animator>().SetBool("Highlight", true);
     }
 
     /// <summary>

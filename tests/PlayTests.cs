@@ -7,12 +7,6 @@ public class PlayTests : PlayerTest
 {
     PlayManager Play { get { return PlayManager.Instance; } }
 
-    void Start()
-    {
-        Host.LoadScene("init");
-        Assert.True(Host.RunUntil(() => PlayPanel.Instance != null && PlayPanel.Instance.Inited && DataStore.Instance.GetProgress() >= 1, 10));
-    }
-
     static Exercise Word(string en, int hide, int wrongLimit = 3, int time = 0)
     {
         var e = new Exercise { En = en, Ch = en, PicPath = "Pictures/apple", EnSound = "Sounds/En/apple.mp3", ChSound = "Sounds/Ch/apple.mp3",
@@ -24,7 +18,7 @@ public class PlayTests : PlayerTest
     /// <summary>Plays primer level 1 made of these exercises.</summary>
     void PlayLevel(int passScore, params Exercise[] exercises)
     {
-        Start();
+        StartGame();
         Level level = DataStore.Instance.GetPrimer().Levels[0];
         level.ActualExercises = new List<Exercise>(exercises);
         level.PassScore = passScore;
@@ -118,19 +112,58 @@ public class PlayTests : PlayerTest
         finally { GameInfoSet.gameTimeSheDing = limit; }
     }
 
+    /// <summary>Opens a course's map from the courses and waits until it is ready.</summary>
+    void OpenMap(string course)
+    {
+        StartGame();
+        Assert.True(Host.Tap("ButtonArea/" + course));
+        Assert.True(Host.RunUntil(() => !Host.Find("LoadingPanel/Content").activeSelf && !Host.Find("LevelSelection/Content/Cover").activeSelf, 10));
+    }
+
+    /// <summary>Places every letter of each exercise in red, then clears the table, until the end view shows.</summary>
+    int PlayRight(string end)
+    {
+        GameObject shown = Host.Find("PlayPanel/Content/" + end);
+        int played = 0;
+        for (; !shown.activeInHierarchy; played++)
+        {
+            Assert.True(Host.RunUntil(() => Play.ExerciseReady, 10));
+            Assert.True(Cards(string.Join(" ", System.Linq.Enumerable.Select(Play.currentExercise.En.ToUpper(), c => c + ":red")), () => !Play.ExerciseReady));
+            Assert.True(Cards("", () => Play.ExerciseReady || shown.activeInHierarchy));
+        }
+        return played;
+    }
+
+    [Fact]
+    public void PrimerLevel1FromTheMapPassesWithTheRightCardsAndLeadsToLevel2()
+    {
+        OpenMap("Primer");
+        Assert.True(Host.Tap("Bottom/Level1"));
+        Assert.True(Host.Tap("ConfirmPanel/Content/Go"));
+
+        Assert.Equal(7, PlayRight("PassPanel"));
+        Assert.Equal("闯关成功！得分38", Host.Find("PassPanel/Text").GetComponent<Text>().text);
+        Assert.Equal(2, DataStore.Instance.GetCurrentPrimerIndex());
+        Assert.Equal(2, PlayerPrefs.GetInt("CURRENTPRIMERINDEX"));
+
+        Assert.True(Host.Tap("PassPanel/Next"));
+        Assert.True(Host.RunUntil(() => Host.Find("ConfirmPanel").activeInHierarchy, 10));
+        Assert.Equal("关卡2", Host.Find("ConfirmPanel/Content/Level").GetComponent<Text>().text);
+        Assert.True(Host.Tap("ConfirmPanel/Content/Go"));
+        Assert.True(Host.RunUntil(() => Play.ExerciseReady, 5));
+        Assert.Equal(1, Play.LevelIndex);
+        Assert.True(Host.Find("PlayPanel/Content").activeInHierarchy);
+    }
+
     [Fact]
     public void AReviewRunsUntilAColourReaches100()
     {
         PlayerPrefs.SetInt("CURRENTADVANCEINDEX", 9);
-        Start();
-        Play.StartTest(LevelType.Advance, true);
-        GameObject pass = Host.Find("PlayPanel/Content/PassPanel");
-        while (!pass.activeInHierarchy)
-        {
-            Assert.True(Host.RunUntil(() => Play.ExerciseReady, 5));
-            Assert.True(Cards(string.Join(" ", System.Linq.Enumerable.Select(Play.currentExercise.En.ToUpper(), c => c + ":red")), () => !Play.ExerciseReady));
-            Assert.True(Cards("", () => Play.ExerciseReady || pass.activeInHierarchy));
-        }
+        OpenMap("Advance");
+        Assert.True(Host.Tap("LevelSelection/Content/TestIcon"));
+        Assert.True(Host.Tap("AdvanceTestSelection/Hard"));
+
+        PlayRight("PassPanel");
         Assert.True(Play.RedScore >= 100);
         Assert.Equal("测试通过！红" + Play.RedScore + " 蓝0", Host.Find("PassPanel/Text").GetComponent<Text>().text);
         Assert.False(Host.Find("PassPanel/Next").activeInHierarchy);
