@@ -219,10 +219,7 @@ namespace UnityEngine
         {
             var json = JsonDocument.Parse(data).RootElement;
             var fields = new List<(Component, JsonProperty)>();
-            Engine.BuildingAsset = true;
-            GameObject root;
-            try { root = Make(json, null, fields); }
-            finally { Engine.BuildingAsset = false; }
+            GameObject root = Make(json, null, fields);
             foreach (var (component, field) in fields) Assign(root, component, field);
             return root;
         }

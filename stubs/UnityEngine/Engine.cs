@@ -51,7 +51,6 @@ namespace UnityEngine
         internal static readonly List<Action> endOfFrame = new List<Action>();
         static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static bool BuildingAsset;
         internal static int frame;
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double lastFrame;

@@ -62,7 +62,7 @@ namespace UnityEngine
         readonly Transform tr;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, !Engine.BuildingAsset) { }
+        public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inScene)
         {
