@@ -338,8 +338,8 @@ public class DataStore : MonoBehaviour
     {
         primerNormalTest = new List<Exercise>();
         // Collects reviews only from levels before the current one. At index 4 that is levels 1 to
-        // 3; when all are done the capped getter returns Count, so the last level is left out.
-        for (int i = GetCurrentPrimerIndex(), j = 1; j < i; j++)
+        // 3; when all are done the uncapped index is Count plus one, so every level is included.
+        for (int i = GetCurrentPrimerIndex(true), j = 1; j < i; j++)
         {
             primerNormalTest.AddRange(primer.Levels[j - 1].EasyTestNormalExercises);
         }
@@ -359,7 +359,7 @@ public class DataStore : MonoBehaviour
     private void UpdatePrimerTestExcercises()
     {
         primerTest = new List<Exercise>();
-        for (int i = GetCurrentPrimerIndex(), j = 1; j < i; j++)
+        for (int i = GetCurrentPrimerIndex(true), j = 1; j < i; j++)
         {
             primerTest.AddRange(primer.Levels[j - 1].EasyTestExercises);
         }
@@ -368,7 +368,7 @@ public class DataStore : MonoBehaviour
     private void UpdateAdvanceNormalTestExercises()
     {
         advanceNormalTest = new List<Exercise>();
-        for (int i = GetCurrentAdvanceIndex(), j = 1; j < i; j++)
+        for (int i = GetCurrentAdvanceIndex(true), j = 1; j < i; j++)
         {
             advanceNormalTest.AddRange(advance.Levels[j - 1].NormalTestExercises);
         }
@@ -377,7 +377,7 @@ public class DataStore : MonoBehaviour
     private void UpdateAdvanceHardTestExercises()
     {
         advanceHardTest = new List<Exercise>();
-        for (int i = GetCurrentAdvanceIndex(), j = 1; j < i; j++)
+        for (int i = GetCurrentAdvanceIndex(true), j = 1; j < i; j++)
         {
             advanceHardTest.AddRange(advance.Levels[j - 1].HardTestExercises);
         }

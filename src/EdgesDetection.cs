@@ -53,12 +53,12 @@ public class EdgesDetection : MonoBehaviour {
 			}
 			catch(System.Exception e) {
 				Debug.Log(e.ToString());          //出现异常则打印
+				mIsDetect = false;
 			}
 		}
 		
 		if (mIsDetect) {
-			// Skipped if loading threw and nothing was read before; then mTextureData is null and
-			// SetPixels32 fails.
+			// Skipped if loading threw, as the flag was cleared there.
 			Texture2D tt = new Texture2D(mTextureWidth, mTextureHeight, TextureFormat.RGBA32, false);
 			tt.SetPixels32(mTextureData);
 			tt.Apply();

@@ -111,13 +111,15 @@ public class ImageAffineCorrection : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// mDetectThread and mWebCamTexture are used without null checks, so this assumes Start ran and
-	/// the camera was created.
+	/// mDetectThread is used without a null check, so this assumes Start ran; the camera is missing
+	/// if permission was refused or there is none.
 	/// </summary>
 	void OnDestroy () {
 		mIsDetecting = false;
 		mDetectThread.Abort();
-		mWebCamTexture.Stop();
+		if (mWebCamTexture != null) {
+			mWebCamTexture.Stop();
+		}
 		Debug.Log("OnDestroy");
 	}
 
@@ -129,8 +131,10 @@ public class ImageAffineCorrection : MonoBehaviour {
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam)) {
 			WebCamDevice[] devices = WebCamTexture.devices;
-			// With more than one camera the second one is used, otherwise the first; with no
-			// camera devices[0] throws.
+			if (devices.Length == 0) {
+				yield break;
+			}
+			// With more than one camera the second one is used, otherwise the first.
 			if (devices.Length > 1) {
 				mWebCamName = devices[1].name;
 			}

@@ -95,8 +95,10 @@ public class ImageKuangTest : MonoBehaviour {
 	void OnDestroy () {
 		mIsDetecting = false;
 		mDetectThread.Abort();
-		// Assumes the camera was created; it throws if permission was refused.
-		mWebCamTexture.Stop();
+		// The camera is missing if permission was refused.
+		if (mWebCamTexture != null) {
+			mWebCamTexture.Stop();
+		}
 	}
 
 	#endregion // N-MonoBehaviour Methods
@@ -107,6 +109,9 @@ public class ImageKuangTest : MonoBehaviour {
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam)) {
 			WebCamDevice[] devices = WebCamTexture.devices;
+			if (devices.Length == 0) {
+				yield break;
+			}
 			if (devices.Length > 1) {
 				mWebCamName = devices[1].name;
 			}

@@ -37,6 +37,8 @@ public class LetterDetection : MonoBehaviour
 
     private Thread mDetectThread;
     private bool mIsDetecting = true;
+    // Set on the main thread each frame, as the camera may only be asked there.
+    private bool mIsCamPlaying;
 
     /// <summary>
     /// The detector fills up to 64 letter and colour codes; a zero letter code ends the list.
@@ -127,6 +129,7 @@ public class LetterDetection : MonoBehaviour
         if (isPause)
             return;
 
+        mIsCamPlaying = mWebCamTexture != null && mWebCamTexture.isPlaying;
         // A frame is grabbed only after the detector thread sets mTextureData back to null, so
         // each frame is processed once, and only at 640x480.
         if (mTextureData == null
@@ -206,6 +209,8 @@ public class LetterDetection : MonoBehaviour
 
             AlgorithmInstance.SetAffineCorrection(1, ref srcPts[0], ref dstPts[0], mDstImgWidth, mDstImgHeight);
 
+            // A thread stopped just before ends first, so two never share the buffers.
+            if (mDetectThread != null) mDetectThread.Join();
             mIsDetecting = true;
             mDetectThread = new Thread(DetectLetters);
             mDetectThread.Start();
@@ -225,8 +230,11 @@ public class LetterDetection : MonoBehaviour
         if (Application.HasUserAuthorization(UserAuthorization.WebCam))
         {
             var devices = WebCamTexture.devices;
-            // When more than one camera is present, the second one is used; with no camera at all,
-            // devices[0] throws.
+            if (devices.Length == 0)
+            {
+                yield break;
+            }
+            // When more than one camera is present, the second one is used.
             if (devices.Length > 1)
             {
                 mWebCamName = devices[1].name;
@@ -271,8 +279,7 @@ public class LetterDetection : MonoBehaviour
             }                
 
             if (mTextureData != null
-                && mWebCamTexture != null
-                && mWebCamTexture.isPlaying
+                && mIsCamPlaying
                 && mTextureWidth == 640
                 && mTextureHeight == 480)
             {
@@ -285,6 +292,12 @@ public class LetterDetection : MonoBehaviour
                 // The frame is released only after the sleep, which limits how often detection
                 // runs.
                 mTextureData = null;
+            }
+            else
+            {
+                // The camera stopped with a frame held: it is dropped as above.
+                mTextureData = null;
+                Thread.Sleep(YQMessageReceiver.Instance.detectedFPS);
             }
         }
     }
@@ -337,6 +350,7 @@ public class LetterDetection : MonoBehaviour
     void OnDestroy()
     {
         EndMobileDetection();
+        ExitThreadAndStopCam();
     }
 }
 

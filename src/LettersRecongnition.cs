@@ -263,7 +263,9 @@ public class LettersRecongnition : MonoBehaviour {
 	void OnDestroy () {
 		mIsDetecting = false;
 		mDetectThread.Abort();
-		mWebCamTexture.Stop();
+		if (mWebCamTexture != null) {
+			mWebCamTexture.Stop();
+		}
 		Debug.Log("OnDestroy");
 	}
 
@@ -275,6 +277,9 @@ public class LettersRecongnition : MonoBehaviour {
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam)) {
 			WebCamDevice[] devices = WebCamTexture.devices;
+			if (devices.Length == 0) {
+				yield break;
+			}
 			if (devices.Length > 1) {
 				mWebCamName = devices[1].name;
 			}

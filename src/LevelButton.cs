@@ -106,7 +106,7 @@ public class LevelButton : MonoBehaviour
         {
             return true;
         }
-        if (mine <= YQMessageReceiver.Instance.ruMenLockOpenIndex)
+        if (mine <= YQMessageReceiver.Instance.ruMenLockOpenIndex && Type == LevelType.Primer)
         {
             return true;
         }

@@ -315,8 +315,8 @@ public class PlayManager : MonoBehaviour {
 		isAchievementIncrease = true;
 		subtractScoreBuff = new int[]{ 0, 0, 0 };
 		addScoreBuff = new int[]{ 0, 0, 0 };
+		StopCoroutine ("Countdown");
 		if (currentExercise.LimitedTime) {
-			StopCoroutine ("Countdown");
 			StartCoroutine ("Countdown");
 		}
 		StopCoroutine ("Detection");

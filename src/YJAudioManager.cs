@@ -31,7 +31,7 @@ public class YJAudioManager : YJManager
         base.Clear();
     }
 
-    void Play(string path, bool loop, float time, Transform parent = null, System.Action<AudioSource> callback = null)
+    void Play(string path, bool loop, float time, Transform parent = null, System.Action<AudioSource> callback = null, bool reserved = false)
     {
         YJAssetManager.Instance.LoadAsync(path, (asset, args) =>
         {
@@ -71,10 +71,10 @@ public class YJAudioManager : YJManager
 
             YJScheduleManager.Instance.RunAfterTime(delay, (dummy) =>
             {
-                // Each finished play releases one slot that PlayOnce reserved for this path. The
+                // Each finished PlayOnce play releases the slot it reserved for this path. The
                 // entry is removed at zero so the table does not keep stale paths.
                 var c = 0;
-                if (limitTable.TryGetValue(path, out c))
+                if (reserved && limitTable.TryGetValue(path, out c))
                 {
                     c--;
                     if (c <= 0)
@@ -112,7 +112,7 @@ public class YJAudioManager : YJManager
         }
         count++;
         limitTable[path] = count;
-        Play(path, false, YJAudioManager.ONE_SHOT_TIME, parent, callback);
+        Play(path, false, YJAudioManager.ONE_SHOT_TIME, parent, callback, true);
     }
 
     public void PlayLoop(string path, Transform parent = null)
@@ -140,13 +140,12 @@ public class YJAudioManager : YJManager
         int sourceIndex = 0;
         for (int i = 0; i < letterAndwordPaths.Count; i++)
         {
-            YJAssetManager.Instance.LoadAsync(letterAndwordPaths[i], (asset, args) =>
+            var path = letterAndwordPaths[i];
+            YJAssetManager.Instance.LoadAsync(path, (asset, args) =>
             {
                 if (asset == null)
                 {
-                    // The lambda captures the loop variable i, which has already reached Count by
-                    // the time the callback runs.
-                    Debug.LogError("bad audio:" + letterAndwordPaths[i]);
+                    Debug.LogError("bad audio:" + path);
                     return;
                 }
                 var ac = (AudioClip)asset;

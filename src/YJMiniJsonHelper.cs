@@ -9,7 +9,7 @@ public static class YJMiniJsonHelper
         Dictionary<string, object> tmpDict = (Dictionary<string, object>)obj;
         Dictionary<string,string> ret = new Dictionary<string, string>();
         foreach(KeyValuePair<string,object> kvp in tmpDict){
-            ret.Add(kvp.Key,kvp.Value.ToString());
+            ret.Add(kvp.Key,kvp.Value == null ? null : kvp.Value.ToString());
         }
         return ret;
     }
@@ -24,7 +24,7 @@ public static class YJMiniJsonHelper
             List<string> _ret = new List<string>();
             foreach (object o in tmp)
             {
-                _ret.Add(o.ToString());
+                _ret.Add(o == null ? null : o.ToString());
             }
             ret.Add(kvp.Key, _ret);
         }
@@ -37,7 +37,7 @@ public static class YJMiniJsonHelper
         List<string> ret = new List<string>();
         foreach (object o in tmp)
         {
-            ret.Add(o.ToString());
+            ret.Add(o == null ? null : o.ToString());
         }
         return ret;
     }

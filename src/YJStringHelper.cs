@@ -14,13 +14,14 @@ public static class YJStringHelper
     {
         string[] sizes = new string[] { "B", "K", "M", "G" };
         int order = 0;
-        while (length >= 1024 && order + 1 < sizes.Length)
+        double size = length;
+        while (size >= 1024 && order + 1 < sizes.Length)
         {
             ++order;
-            length /= 1024;
+            size /= 1024;
         }
 
-        return String.Format("{0:0.##} {1}", length, sizes[order]);
+        return String.Format("{0:0.##} {1}", size, sizes[order]);
     }
 
 
@@ -57,7 +58,7 @@ public static class YJStringHelper
         {
             ArrayList AL = new ArrayList(data);
             AL.Reverse();
-            AL.CopyTo(data);
+            data = (byte[])AL.ToArray(typeof(byte));
         }
         return BitConverter.ToInt32(data,0);
     }
@@ -105,7 +106,7 @@ public static class YJStringHelper
         return string.Format("[{0}]{1}[-]", colorFormat, s);
     }
 
-    public static string FormatCountdown(int toConvert, string format)
+    public static string FormatCountdown(float toConvert, string format)
     {
         switch (format)
         {

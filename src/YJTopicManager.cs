@@ -66,7 +66,8 @@ public class YJTopicManager : YJManager
     public void Publish(string topic, object args)
     {
         var handlers = EnsureGetHandlers(topic);
-        foreach (var handler in handlers)
+        // A copy is walked, so a handler may subscribe or unsubscribe on this topic meanwhile.
+        foreach (var handler in handlers.ToArray())
         {
             // A throwing handler is logged and skipped so the remaining handlers still run.
             try

@@ -25,7 +25,9 @@ public class HelperTests : PlayerTest
     public void StringHelperBytesChecksumPasswordsLengthsAndSizes()
     {
         Assert.Equal(new byte[] { 1, 2, 3, 4 }, YJStringHelper.IntToBytes(0x01020304));
-        Assert.Equal(0x01020304, YJStringHelper.BytesToInt(new byte[] { 1, 2, 3, 4 }));
+        var bytes = new byte[] { 1, 2, 3, 4 };
+        Assert.Equal(0x01020304, YJStringHelper.BytesToInt(bytes));
+        Assert.Equal(0x01020304, YJStringHelper.BytesToInt(bytes));
         Assert.Equal(new byte[] { 1, 2, 3 }, YJStringHelper.ConcatByteArray(new byte[] { 1 }, new byte[0], new byte[] { 2, 3 }));
 
         Assert.Equal("Q*}U'\u0001R+~V(\u0002S,\u007fW", YJStringHelper.ComputeChecksum("abc", "pw"));

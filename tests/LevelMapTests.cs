@@ -102,6 +102,8 @@ public class LevelMapTests : PlayerTest
         // The unlock index shows on the Primer map alone.
         Open("Advance", 1);
         Assert.Equal("GreenLevel", Sprite("Advance", 2));
+        Assert.True(Host.Tap(Button("Advance", 2)));
+        Assert.False(Shown("ConfirmPanel"));
         Assert.True(Shown(Button("Advance", 8)));
         Assert.False(Shown(Button("Advance", 9)));
 

@@ -66,7 +66,8 @@ public class PlayTests : PlayerTest
     [Fact]
     public void AHintRevealsAndEarnsNothingAndTheStreakBreaksOnHintsAndWrongCards()
     {
-        PlayLevel(6, Word("a", 1), Word("b", 1), Word("c", 1));
+        // A timed word before untimed ones: its countdown ends with it.
+        PlayLevel(6, Word("a", 1, 3, 5), Word("b", 1), Word("c", 1));
 
         Assert.True(Cards("A:red", () => !Play.ExerciseReady));
         Assert.True(Cards("", () => Play.currentExercise.En == "b" && Play.ExerciseReady));
@@ -86,6 +87,9 @@ public class PlayTests : PlayerTest
         Assert.Equal(6, Play.Score);
         Assert.False(WasPrinted("Audio: m0025"));
         Assert.Equal("闯关成功！得分6", Host.Find("PassPanel/Text").GetComponent<Text>().text);
+
+        Object.Destroy(LetterDetection.Instance.gameObject);
+        Assert.True(Host.RunUntil(() => WasPrinted("Exit Thread."), 2));
     }
 
     [Fact]

@@ -48,13 +48,13 @@ public class StartTests : PlayerTest
         Assert.Equal(levels[0].EasyTestNormalExercises.Concat(levels[1].EasyTestNormalExercises), store.GetPrimerNormalTest());
         Assert.Equal(levels.Take(4).SelectMany(l => l.EasyTest26ZiMuExercises), store.GetPrimer26ABCTest());
         Assert.Equal(26, store.GetPrimer26ABCTest().Count);
-        Assert.Equal(store.GetAdvance().Levels.Take(7).SelectMany(l => l.HardTestExercises), store.GetAdvanceHardTest());
+        Assert.Equal(store.GetAdvance().Levels.SelectMany(l => l.HardTestExercises), store.GetAdvanceHardTest());
 
         store.SetCurrentPrimerIndex(2);
         Assert.Equal(3, store.GetCurrentPrimerIndex());
         store.SetCurrentPrimerIndex(40);
         Assert.Equal(15, store.GetCurrentPrimerIndex());
         Assert.Equal(16, PlayerPrefs.GetInt("CURRENTPRIMERINDEX"));
-        Assert.Equal(levels.Take(14).SelectMany(l => l.EasyTestExercises), store.GetPrimerTest());
+        Assert.Equal(levels.SelectMany(l => l.EasyTestExercises), store.GetPrimerTest());
     }
 }

@@ -127,5 +127,13 @@ public class UiEventTests : PlayerTest
         topics.Cancel("t");
         topics.Publish("t", 3);
         Assert.Empty(got);
+
+        // A handler that leaves while its topic is published does not stop the others.
+        System.Action<object> leaving = null;
+        leaving = a => topics.Unsubscribe("u", leaving);
+        topics.Subscribe("u", leaving);
+        topics.Subscribe("u", a => got.Add("stays " + a));
+        topics.Publish("u", 4);
+        Assert.Equal(new[] { "stays 4" }, got);
     }
 }
