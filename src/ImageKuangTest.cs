@@ -95,7 +95,7 @@ public class ImageKuangTest : MonoBehaviour {
 	void OnDestroy () {
 		mIsDetecting = false;
 		mDetectThread.Abort();
-		// The camera is missing if permission was refused.
+		// The camera is missing if permission was refused or there is none.
 		if (mWebCamTexture != null) {
 			mWebCamTexture.Stop();
 		}

@@ -133,8 +133,7 @@ public class LetterDetection : MonoBehaviour
         // A frame is grabbed only after the detector thread sets mTextureData back to null, so
         // each frame is processed once, and only at 640x480.
         if (mTextureData == null
-               && mWebCamTexture != null
-               && mWebCamTexture.isPlaying
+               && mIsCamPlaying
                && mWebCamTexture.width == 640
                && mWebCamTexture.height == 480)
         {
