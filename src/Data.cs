@@ -73,7 +73,7 @@ public class Level
 
         // Worked example: a total of 17 with RequireScore 0.6 gives 10.2, floored to a pass score
         // of 10.
-        PassScore = Mathf.FloorToInt((float)TotalScore * RequireScore);
+        PassScore = Mathf.FloorToInt(TotalScore * RequireScore);
 
     }
 

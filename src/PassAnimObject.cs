@@ -6,7 +6,7 @@ public class PassAnimObject : MonoBehaviour
     Image bg;
     Text score;
     /// <summary>
-    /// Enum value 0 picks red; s shows as a gain, e.g. the default 2 becomes "+2".
+    /// Red picks red; s shows as a gain, e.g. the default 2 becomes "+2".
     /// </summary>
     public void SetContent(SpaceColor color,int s = 2)
     {
@@ -14,7 +14,7 @@ public class PassAnimObject : MonoBehaviour
         bg = transform.Find("Image").GetComponent<Image>();
         score = transform.Find("Text").GetComponent<Text>();
 
-        bg.sprite = (int)color == 0 ? PlayPanel.Instance.MissingAnimRed : PlayPanel.Instance.MissingAnimBlue;
+        bg.sprite = color == SpaceColor.Red ? PlayPanel.Instance.MissingAnimRed : PlayPanel.Instance.MissingAnimBlue;
 
         score.text = string.Format("+{0}",s);
     }

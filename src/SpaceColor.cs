@@ -1,5 +1,5 @@
 /// <summary>
-/// Colour of a placed card; Red is 0, which the anim objects test for.
+/// Colour of a placed card.
 /// </summary>
 public enum SpaceColor
 {

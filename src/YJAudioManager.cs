@@ -58,9 +58,9 @@ public class YJAudioManager : YJManager
                 callback(source);
             }
 
-            // FOREVER_TIME (-1) and anything below it leave the source playing with no cleanup;
+            // FOREVER_TIME and anything below it leave the source playing with no cleanup;
             // only Clear removes it.
-            if (time <= -1f)
+            if (time <= FOREVER_TIME)
             {
                 return;
             }
