@@ -25,8 +25,7 @@ public class AdvanceGenration : LevelGenration
     protected override Vector3 GetCurrentPos()
     {
         int start = DataStore.Instance.GetCurrentAdvanceIndex(false);
-        Vector3 pos = LevelButtons[start].GetPosPosition();
-        return pos;
+        return LevelButtons[start].GetPosPosition();
     }
 
     protected override void CalculateDelta(float start, float end)

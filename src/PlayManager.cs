@@ -464,7 +464,6 @@ public class PlayManager : MonoBehaviour {
 				continue;
 			}
 			string letter = letterObj.Letter;
-			int color = letterObj.Color;
 			if (FirstDontIndentifiedLetterArray.Contains (letter)) {
 				return true;
 			}
@@ -473,8 +472,7 @@ public class PlayManager : MonoBehaviour {
 	}
 
 	private bool DetectLetterOnly(){
-		bool detected = LetterDetection.Instance.Letters != null && LetterDetection.Instance.Letters.Count > 0;
-		return detected;
+		return LetterDetection.Instance.Letters != null && LetterDetection.Instance.Letters.Count > 0;
 	}
 
 	/// <summary>

@@ -30,9 +30,7 @@ public class PrimerGeneration : LevelGenration
         int currentstartIndex = DataStore.Instance.GetCurrentPrimerIndex();
 
         // Throws if the current index has no registered button.
-        var targetPos = LevelButtons[currentstartIndex].GetPosPosition();
-
-        return targetPos;
+        return LevelButtons[currentstartIndex].GetPosPosition();
     }
 
     protected override  void CalculateDelta(float start, float end)

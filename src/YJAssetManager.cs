@@ -22,13 +22,11 @@ public class YJAssetManager : YJManager
     /// </summary>
     IEnumerator AsyncLoad(string prefab, Action<Object, object> callback, object args)
     {
-        Object oAsset = null;
-        string path = prefab;
-        path = YJPathHelper.StripExt(path);
+        string path = YJPathHelper.StripExt(prefab);
         
         ResourceRequest resRequest = Resources.LoadAsync(path);
         yield return resRequest;
-        oAsset = (Object)resRequest.asset;
+        Object oAsset = resRequest.asset;
 
         if (callback == null)
         {
@@ -48,11 +46,9 @@ public class YJAssetManager : YJManager
     /// </summary>
     Object SyncLoad(string prefab)
     {
-        Object oAsset = null;
-        string path = prefab;
-        path = YJPathHelper.StripExt(path);
+        string path = YJPathHelper.StripExt(prefab);
         
-        oAsset = Resources.Load(path);
+        Object oAsset = Resources.Load(path);
 
         if (oAsset == null)
         {

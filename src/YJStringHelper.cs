@@ -187,8 +187,7 @@ public static class YJStringHelper
             tempInt = tempInt + byteContent[indexi] + bytePassword[indexPassword];
             byteChecksum[i] = (byte)(tempInt % 128);
         }
-        string cs= Encoding.UTF8.GetString(byteChecksum,0,byteChecksum.Length);
-        return cs;
+        return Encoding.UTF8.GetString(byteChecksum,0,byteChecksum.Length);
     }
 
 }
