@@ -351,13 +351,13 @@ public class PlayManager : MonoBehaviour {
 	///  Append exercise resources.
 	/// </summary>
 	/// <param name="exercises">Exercises.</param>
-	private void AppendExerciseResources(List<Exercise> exercises, System.Action startPrimerExercise){
+	private void AppendExerciseResources(List<Exercise> exercises, System.Action startFirstExercise){
 		// Loading runs as a coroutine, so the callback fires only after every picture is
 		// processed. Exercises may start only in that callback.
-		StartCoroutine (AppendExerciseRotine (exercises, startPrimerExercise));
+		StartCoroutine (AppendExerciseRotine (exercises, startFirstExercise));
 	}
 
-	private IEnumerator AppendExerciseRotine(List<Exercise> exercises, System.Action startPrimerExercise){
+	private IEnumerator AppendExerciseRotine(List<Exercise> exercises, System.Action startFirstExercise){
 		for (int i = 0; i < exercises.Count; i++) {
 			string imgPath = exercises [i].PicPath;
 			// Only paths under "Pictures" are loaded from Resources. Others are skipped and not
@@ -382,8 +382,8 @@ public class PlayManager : MonoBehaviour {
 				yield return null;
 			}
 		}
-		if (startPrimerExercise != null) {
-			startPrimerExercise.Invoke ();
+		if (startFirstExercise != null) {
+			startFirstExercise.Invoke ();
 		}
 	}
 	private void UpdateProgress(float progress){
