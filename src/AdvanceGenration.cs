@@ -41,7 +41,7 @@ public class AdvanceGenration : LevelGenration
     protected override int GetMoveToFloor()
     {
         int start = DataStore.Instance.GetCurrentAdvanceIndex(false);
-        // Worked example: indexes 4, 5 and 6 all map to floor 2, while index 3 maps to floor 1 and
+        // Indexes 4, 5 and 6 all map to floor 2, while index 3 maps to floor 1 and
         // index 0 to floor 0.
         int floor = start % 3 == 0 ? start / 3 : start / 3 + 1;
         return floor;

@@ -71,7 +71,7 @@ public class Level
            TotalScore += ActualExercises[i].Score;
         }
 
-        // Worked example: a total of 17 with RequireScore 0.6 gives 10.2, floored to a pass score
+        // A total of 17 with RequireScore 0.6 gives 10.2, floored to a pass score
         // of 10.
         PassScore = Mathf.FloorToInt(TotalScore * RequireScore);
 
