@@ -269,8 +269,9 @@ public class LetterDetection : MonoBehaviour
                 continue;
             }
 
-            // A frame of the wrong size is dropped so the main thread can grab a new one.
-            if (mTextureData == null || mTextureWidth != 640 || mTextureHeight != 480)
+            // A frame of the wrong size, or one held when the camera has stopped, is dropped so
+            // the main thread can grab a new one.
+            if (mTextureData == null || !mIsCamPlaying || mTextureWidth != 640 || mTextureHeight != 480)
             {
                     mTextureData = null;
                     Thread.Sleep(YQMessageReceiver.Instance.detectedFPS);
@@ -291,12 +292,6 @@ public class LetterDetection : MonoBehaviour
                 // The frame is released only after the sleep, which limits how often detection
                 // runs.
                 mTextureData = null;
-            }
-            else
-            {
-                // The camera stopped with a frame held: it is dropped as above.
-                mTextureData = null;
-                Thread.Sleep(YQMessageReceiver.Instance.detectedFPS);
             }
         }
     }
